@@ -189,7 +189,10 @@ namespace System.Windows.Threading
         Timer timer;
 
         public TimeSpan Interval { get; set; }
-        public bool IsEnabled => timer != null;
+        public bool IsEnabled
+        {
+            get { return timer != null; }
+        }
         public event EventHandler Tick;
 
         public void Start()
@@ -228,7 +231,10 @@ namespace System.Windows.Navigation
             this.frame = frame;
         }
 
-        public bool CanGoBack => frame.CanGoBack;
+        public bool CanGoBack
+        {
+            get { return frame.CanGoBack; }
+        }
 
         public bool Navigate(Uri source)
         {

@@ -32,7 +32,10 @@ namespace Microsoft.Phone.Controls
         public event EventHandler<NavigationEventArgs> Navigated;
         public event EventHandler<NavigationFailedEventArgs> NavigationFailed;
 
-        public bool CanGoBack => backStack.Count > 0;
+        public bool CanGoBack
+        {
+            get { return backStack.Count > 0; }
+        }
 
         public bool Navigate(Uri source)
         {

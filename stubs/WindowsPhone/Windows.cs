@@ -103,11 +103,10 @@ namespace System.Windows
     public class DataTemplate
     {
         internal System.Xml.Linq.XElement Xaml;
-        internal object Component;
 
         internal FrameworkElement Build(object item)
         {
-            return (FrameworkElement)XamlLoader.Build(Xaml, Component, new Dictionary<string, object>(), item);
+            return (FrameworkElement)XamlLoader.Build(Xaml, null, new Dictionary<string, object>(), item);
         }
     }
 

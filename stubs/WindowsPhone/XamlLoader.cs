@@ -51,7 +51,6 @@ namespace System.Windows
             if (o is DataTemplate template)
             {
                 template.Xaml = e.Elements().First();
-                template.Component = component;
                 return template;
             }
             Apply(o, e, component, names, item);

@@ -59,13 +59,14 @@ namespace BirthdayClock
         }
 
         /// <summary>
-        /// SelectedItem decides first. When nothing is selected, the tapped element decides. A
-        /// TextBlock is matched on its text against Description or ProductName. An Image is matched
-        /// on its Tag, which the template binds to ProductName.
+        /// The tapped element decides. SelectedItem still holds an earlier tap's product here, so it
+        /// decides only when no element was tapped. A TextBlock is matched on its text against
+        /// Description or ProductName. An Image is matched on its Tag, which the template binds to
+        /// ProductName.
         /// </summary>
         private void lstProducts_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (lstProducts.SelectedItem is ProductItem)
+            if (e.OriginalSource == null && lstProducts.SelectedItem is ProductItem)
             {
                 ProductItem p = (ProductItem)lstProducts.SelectedItem;
                 MarketplaceDetailTask mdt = new MarketplaceDetailTask();

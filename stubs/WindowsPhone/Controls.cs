@@ -2,6 +2,7 @@
 // the members the app sets and reads, with no layout or rendering.
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading;
 using System.Windows.Media;
 using Microsoft.Phone.Controls;
@@ -104,6 +105,15 @@ namespace System.Windows.Controls
         public ListBox()
         {
             Containers = new UIElementCollection(this);
+            // The phone selects the tapped item once the tap is done.
+            MouseLeftButtonUp += (sender, e) =>
+            {
+                for (FrameworkElement o = e.OriginalSource as FrameworkElement; o != null; o = o.Parent as FrameworkElement)
+                {
+                    if (o.Parent == this)
+                        SelectedItem = itemsSource.Cast<object>().ElementAt(Containers.IndexOf(o));
+                }
+            };
         }
 
         public IEnumerable ItemsSource

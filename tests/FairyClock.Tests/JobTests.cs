@@ -187,9 +187,13 @@ namespace FairyClock.Tests
         [Fact]
         public void TappingAProductOpensItsMarketplacePage()
         {
-            Assert.True(Phone.Tap(MoreApps(), "Steel Avenger"));
+            App app = MoreApps();
+            Assert.True(Phone.Tap(app, "Steel Avenger"));
+            // The first tap leaves its product selected; the next tap's product still opens.
+            Assert.True(Phone.Tap(app, "GPS compass"));
 
-            Assert.Equal(new[] { "Marketplace: opens 00000000-0000-0000-0000-000000000002" }, Opened());
+            Assert.Equal(new[] { "Marketplace: opens 00000000-0000-0000-0000-000000000002",
+                "Marketplace: opens 00000000-0000-0000-0000-000000000003" }, Opened());
         }
 
         [Fact]
@@ -205,7 +209,7 @@ namespace FairyClock.Tests
             image.Tag = 3;
             TapImage();
             list.SelectedItem = list.ItemsSource.Cast<ProductItem>().ElementAt(4);
-            Phone.Tap(app, "Whereabouts");
+            list.RaiseMouseLeftButtonDown(new MouseButtonEventArgs());
 
             Assert.Equal(new[] { "00000000-0000-0000-0000-000000000002", "00000000-0000-0000-0000-000000000003",
                 "00000000-0000-0000-0000-000000000005" }.Select(id => "Marketplace: opens " + id), Opened());

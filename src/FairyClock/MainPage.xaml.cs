@@ -84,7 +84,7 @@ namespace FairyClock
         {
             ClockTimer = new DispatcherTimer();
             ClockTimer.Interval = TimeSpan.FromSeconds(1);
-            ClockTimer.Tick += Timer_click;
+            ClockTimer.Tick += ClockTimer_Tick;
             ClockTimer.Start();                      
             
             // Draws the hands at once rather than after the first one-second tick.
@@ -113,7 +113,7 @@ namespace FairyClock
             }
         }
 
-        private void Timer_click(object sender, EventArgs e)
+        private void ClockTimer_Tick(object sender, EventArgs e)
         {
             try
             {

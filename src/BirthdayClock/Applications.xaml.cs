@@ -50,12 +50,12 @@ namespace BirthdayClock
         /// </summary>
         ProductItem CreateProductItem(string ProductName, string FileName, string DeepLink, string Description)
         {
-            ProductItem newImage = new ProductItem();
-            newImage.ImageFileName = FileName;
-            newImage.ProductName = ProductName;
-            newImage.DeepLink = DeepLink;
-            newImage.Description = Description;
-            return newImage;
+            ProductItem newItem = new ProductItem();
+            newItem.ImageFileName = FileName;
+            newItem.ProductName = ProductName;
+            newItem.DeepLink = DeepLink;
+            newItem.Description = Description;
+            return newItem;
         }
 
         /// <summary>
